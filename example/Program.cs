@@ -51,6 +51,6 @@ for (string line; (line = Console.ReadLine()) != null;)
 		var bubbles = character.GetChildren().OfType<ThoughtBubble>().Select(b => $"{(b.label.Visible ? b.label.Text : "picture")} (size {((QuadMesh)b.mesh.Mesh).Size.X})");
 		Console.WriteLine($"character: animation {character.simpleAnimations.CurrentAnimation}, bubbles: {string.Join(", ", bubbles)}");
 	}
-	Vector3 rotation = camera.CameraNode.RotationDegrees;
+	Vector3 rotation = camera.CameraPivot.RotationDegrees;
 	Console.WriteLine(FormattableString.Invariant($"music {sound.music.Playing}, badMusic {sound.badMusic.Playing}; mouse {Input.MouseMode}; camera distance {camera.cameraDistance:0.00}, pitch {rotation.X:0.0}, yaw {rotation.Y:0.0}; path {main.GetNode<Pathfollower>("Pathfollower").ProgressRatio:0.00}"));
 }

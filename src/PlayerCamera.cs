@@ -63,16 +63,16 @@ public partial class PlayerCamera : Node3D
         {
             InputEventMouseMotion mouse = @event as InputEventMouseMotion;
 
-            // Yaw turns around the parent's Y axis, while pitch turns around the camera's own
+            // Yaw turns around the parent's Y axis, while pitch turns around the pivot's own
             // right axis.
-            CameraNode.RotateY(-mouse.Relative.X * sensitivity);
-            CameraNode.RotateObjectLocal(Vector3.Right, -mouse.Relative.Y * sensitivity);
+            CameraPivot.RotateY(-mouse.Relative.X * sensitivity);
+            CameraPivot.RotateObjectLocal(Vector3.Right, -mouse.Relative.Y * sensitivity);
 
-            Vector3 cameraRot = CameraNode.RotationDegrees;
+            Vector3 cameraRot = CameraPivot.RotationDegrees;
             // Limits the pitch to between -75 and 40 degrees so the camera cannot tip over the top
             // or the bottom.
             cameraRot.X = Mathf.Clamp(cameraRot.X, -75, 40);
-            CameraNode.RotationDegrees = cameraRot;
+            CameraPivot.RotationDegrees = cameraRot;
         }
     }
 }

@@ -157,12 +157,12 @@ public class JobTests
 	{
 		var motion = new InputEventMouseMotion { Relative = new Vector2(5, 15) };
 		tree.Root.PushInput(motion);
-		Assert.Equal(Vector3.Zero, camera.CameraNode.RotationDegrees);
+		Assert.Equal(Vector3.Zero, camera.CameraPivot.RotationDegrees);
 		Press("right_mouse");
 		Assert.Equal(Input.MouseModeEnum.Captured, Input.MouseMode);
 		tree.Root.PushInput(motion);
-		Assert.Equal(-75, camera.CameraNode.RotationDegrees.X, 3);
-		Assert.Equal(Mathf.RadToDeg(-0.5f), camera.CameraNode.RotationDegrees.Y, 3);
+		Assert.Equal(-75, camera.CameraPivot.RotationDegrees.X, 3);
+		Assert.Equal(Mathf.RadToDeg(-0.5f), camera.CameraPivot.RotationDegrees.Y, 3);
 		Release("right_mouse");
 		Assert.Equal(Input.MouseModeEnum.Visible, Input.MouseMode);
 	}
