@@ -22,7 +22,7 @@ public partial class Character : CharacterBody3D
 		
 		// Configure Timer
 		ThoughtTimer.WaitTime = GD.RandRange(5.0, 10.0);
-		ThoughtTimer.Timeout += this.On_thought_timer_timeout;
+		ThoughtTimer.Timeout += On_thought_timer_timeout;
 		ThoughtTimer.Autostart = true;
 		// WaitTime is rolled only once, so each character keeps one fixed 5–10 second interval.
 		ThoughtTimer.Start();
@@ -32,10 +32,10 @@ public partial class Character : CharacterBody3D
 		// With no thoughts configured nothing shows, but the timer keeps firing.
 		if (thoughts.Thoughts.Length <= 0) return;
 		// Play a random thought
-		DisplayThought(thoughts.Thoughts[(int)GD.RandRange(0, thoughts.Thoughts.Length - 1)]);
+		DisplayThought(thoughts.Thoughts[GD.RandRange(0, thoughts.Thoughts.Length - 1)]);
 	}
 	
-	// runs on each frame updat
+	// runs on each frame update
 	public override void _Process(double delta)
 	{
 		// Make character do emote on press

@@ -202,7 +202,7 @@ namespace Godot
 
 		public static T Load<T>(string path) where T : class => resources.GetValueOrDefault(path) as T;
 		public static double RandRange(double from, double to) => from + Random.Shared.NextDouble() * (to - from);
-		public static long RandRange(long from, long to) => Random.Shared.NextInt64(from, to + 1);
+		public static int RandRange(int from, int to) => Random.Shared.Next(from, to + 1);
 		public static void PrintErr(params object[] what) => Console.Error.WriteLine(string.Concat(what));
 	}
 
