@@ -59,10 +59,8 @@ public partial class PlayerCamera : Node3D
 
         //---------------- Camera Settings -----------------//
 
-        if (@event is InputEventMouseMotion && isMouseCaptured)
+        if (@event is InputEventMouseMotion mouse && isMouseCaptured)
         {
-            InputEventMouseMotion mouse = @event as InputEventMouseMotion;
-
             // Yaw turns around the parent's Y axis, while pitch turns around the pivot's own
             // right axis.
             CameraPivot.RotateY(-mouse.Relative.X * sensitivity);

@@ -52,7 +52,7 @@ public partial class ThoughtBubble : Area3D
     {
 		// Tweens the shared mesh resource, so other bubbles using the same QuadMesh resize too
 		// unless it is local to the scene.
-		GetTree().CreateTween().TweenProperty(mesh.Mesh as QuadMesh, "size", new Vector2(size, size), 0.2f);
+		GetTree().CreateTween().TweenProperty(mesh.Mesh, "size", new Vector2(size, size), 0.2f);
     }
 
 	private void OnMouseEntered()
@@ -73,7 +73,7 @@ public partial class ThoughtBubble : Area3D
 
 	private void OnInputEvent(Node camera, InputEvent inputEvent, Vector3 eventPosition, Vector3 normal, int shapeIdx)
     {
-        if (inputEvent is InputEventMouseButton && (inputEvent as InputEventMouseButton).Pressed)
+        if (inputEvent is InputEventMouseButton mouseButton && mouseButton.Pressed)
         {
 			// Announces completion before the timer restarts, so listeners see this bubble while
 			// it still exists; repeated clicks announce again and restart the timer.
