@@ -5,7 +5,7 @@ using Godot.Collections;
 public partial class CharacterThought : Resource
 {
 	// Texts that can be shown for this thought
-	[Export(PropertyHint.MultilineText)] public Godot.Collections.Array ThoughtTexts = new Array();
+	[Export(PropertyHint.MultilineText)] public Array ThoughtTexts = new Array();
 
 	// Amount of time that this thought exists for
 	[Export] public float ThoughtDuration = 3.0f;

@@ -40,7 +40,7 @@ public partial class EventBus : Node
         {
             EmitSignal(eventName);
         }
-        catch (System.Exception e)
+        catch (Exception e)
         {
             GD.PrintErr(e);
         }
@@ -51,7 +51,7 @@ public partial class EventBus : Node
         {
             EmitSignal(eventName, param);
         }
-        catch (System.Exception e)
+        catch (Exception e)
         {
             GD.PrintErr(e);
         }

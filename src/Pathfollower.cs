@@ -15,6 +15,6 @@ public partial class Pathfollower : PathFollow3D
 		if (!followPath) return;
 
 		// ProgressRatio spans the whole path, so a Speed of 0.5 covers it in two seconds.
-		base.ProgressRatio += Speed * (float)delta;
+		ProgressRatio += Speed * (float)delta;
 	}
 }
