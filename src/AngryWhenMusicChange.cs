@@ -14,9 +14,9 @@ public partial class AngryWhenMusicChange : Node
 	/// <summary>
 	/// The parent must be a Character; the event's node argument is ignored.
 	/// </summary>
-	public void MakeCharacterAngry(Node3D param)
+	public void MakeCharacterAngry(Node3D target)
 	{
-		// Cast GetParent to Character and all it's Angry method
+		// Cast GetParent to Character and call its Angry method
 		(GetParent() as Character).Angry();
 	}
 }

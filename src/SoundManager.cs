@@ -18,7 +18,7 @@ public partial class SoundManager : Node
     /// <summary>
     /// Each event starts badMusic again from the beginning.
     /// </summary>
-    public void ChangeMusic(Node3D param)
+    public void ChangeMusic(Node3D target)
     {
         music.Stop();
         badMusic.Play();
